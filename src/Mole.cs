@@ -157,14 +157,14 @@ public class Mole : MonoBehaviour
         if (randomValue < hardRate)
         {
             moleType = MoleType.Ally;
-            spriteRenderer.sprite = enemySprite;
+            spriteRenderer.sprite = allySprite;
             animator.Play("electric");
             Debug.Log("Ally mole created!");
         }
         else
         {
             moleType = MoleType.Enemy;
-            spriteRenderer.sprite = allySprite;
+            spriteRenderer.sprite = enemySprite;
             animator.Play("appear");
             Debug.Log("Enemy mole created!");
         }
