@@ -58,7 +58,7 @@ public static class Host
                 for (int i = (int)Math.Round(Number(words[1]) / Frame); i > 0; i--) Engine.Step(Frame);
                 break;
             case "mouse":
-                Input.mousePosition = new Vector3(Number(words[1]), Number(words[2]), 0);
+                Input.mousePosition = Point(words, 1);
                 break;
             case "press":
                 Input.PressMouse();
@@ -67,7 +67,7 @@ public static class Host
                 Input.ReleaseMouse();
                 break;
             case "click":
-                Input.mousePosition = new Vector3(Number(words[1]), Number(words[2]), 0);
+                Input.mousePosition = Point(words, 1);
                 Input.PressMouse();
                 Engine.Step(Frame);
                 Input.ReleaseMouse();
@@ -84,7 +84,7 @@ public static class Host
                 var piece = Find(words[1]);
                 var data = new PointerEventData();
                 piece.GetComponent<IBeginDragHandler>()?.OnBeginDrag(data);
-                Input.mousePosition = new Vector3(Number(words[2]), Number(words[3]), 0);
+                Input.mousePosition = Point(words, 2);
                 piece.GetComponent<IDragHandler>()?.OnDrag(data);
                 piece.GetComponent<IEndDragHandler>()?.OnEndDrag(data);
                 break;
@@ -118,6 +118,9 @@ public static class Host
     }
 
     static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);
+
+    /// <summary>The typed X Y that start at that word, as a pointer position.</summary>
+    static Vector3 Point(string[] words, int at) => new Vector3(Number(words[at]), Number(words[at + 1]), 0);
 
     public static GameObject Find(string name) =>
         Engine.Objects.FirstOrDefault(o => o.activeSelf && o.name == name) ?? throw new KeyNotFoundException($"No object named {name}");
