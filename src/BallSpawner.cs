@@ -23,8 +23,8 @@ public class BallSpawner : MonoBehaviour
             levelController = FindAnyObjectByType<LevelController>();
         }
 
-        levelController.OnStartLevel += () => { gameStarted = true; };
-        levelController.OnFinishLevel += () => { gameStarted = false; };
+        levelController.OnStartLevel += LevelStarted;
+        levelController.OnFinishLevel += LevelFinished;
     }
 
     void OnDisable()
@@ -34,9 +34,12 @@ public class BallSpawner : MonoBehaviour
             return;
         }
 
-        levelController.OnStartLevel -= () => { gameStarted = true; };
-        levelController.OnFinishLevel -= () => { gameStarted = false; };
+        levelController.OnStartLevel -= LevelStarted;
+        levelController.OnFinishLevel -= LevelFinished;
     }
+
+    void LevelStarted() => gameStarted = true;
+    void LevelFinished() => gameStarted = false;
 
     public void Spawn()
     {

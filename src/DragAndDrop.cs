@@ -23,15 +23,18 @@ public class DragAndDrop : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
 
     void OnEnable()
     {
-        levelController.OnStartLevel += () => canPick = true;
-        levelController.OnFinishLevel += () => canPick = false;
+        levelController.OnStartLevel += LevelStarted;
+        levelController.OnFinishLevel += LevelFinished;
     }
 
     void OnDisable()
     {
-        levelController.OnStartLevel -= () => canPick = true;
-        levelController.OnFinishLevel -= () => canPick = false;
+        levelController.OnStartLevel -= LevelStarted;
+        levelController.OnFinishLevel -= LevelFinished;
     }
+
+    void LevelStarted() => canPick = true;
+    void LevelFinished() => canPick = false;
 
     public void OnBeginDrag(PointerEventData eventData)
     {

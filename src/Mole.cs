@@ -54,10 +54,10 @@ public class Mole : MonoBehaviour
             levelController = FindAnyObjectByType<LevelController>();
         }
 
-        levelController.OnStartLevel += () => { gameStarted = true; };
+        levelController.OnStartLevel += LevelStarted;
         levelController.OnStartLevel += Initialize;
 
-        levelController.OnFinishLevel += () => { gameStarted = false; };
+        levelController.OnFinishLevel += LevelFinished;
     }
 
     void OnDisable()
@@ -67,11 +67,14 @@ public class Mole : MonoBehaviour
             return;
         }
         
-        levelController.OnStartLevel -= () => { gameStarted = true; };
+        levelController.OnStartLevel -= LevelStarted;
         levelController.OnStartLevel -= Initialize;
 
-        levelController.OnFinishLevel -= () => { gameStarted = false; };
+        levelController.OnFinishLevel -= LevelFinished;
     }
+
+    void LevelStarted() => gameStarted = true;
+    void LevelFinished() => gameStarted = false;
 
     /// <summary>
     /// Rise over showDuration, hold for duration, sink, wait 0.5 to 1.5 s, then start itself again.

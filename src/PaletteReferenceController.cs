@@ -16,16 +16,19 @@ public class PaletteReferenceController : MonoBehaviour
         {
             levelController = FindAnyObjectByType<LevelController>();   
         }
-        levelController.OnStartLevel += () => gameStarted = true;
-        levelController.OnFinishLevel += () => gameStarted = false;
+        levelController.OnStartLevel += LevelStarted;
+        levelController.OnFinishLevel += LevelFinished;
     }
 
     void OnDisable()
     {
         if (levelController == null) return;
-        levelController.OnStartLevel -= () => gameStarted = true;
-        levelController.OnFinishLevel -= () => gameStarted = false;
+        levelController.OnStartLevel -= LevelStarted;
+        levelController.OnFinishLevel -= LevelFinished;
     }
+
+    void LevelStarted() => gameStarted = true;
+    void LevelFinished() => gameStarted = false;
 
     void Update()
     {

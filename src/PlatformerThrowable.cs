@@ -27,13 +27,13 @@ public class PlatformerThrowable : MonoBehaviour
             levelController = FindAnyObjectByType<LevelController>();
         }
 
-        levelController.OnStartLevel += () => { gameStarted = true; }; // Permite el movimiento
+        levelController.OnStartLevel += LevelStarted; // Permite el movimiento
         // Gravity stays off before the level starts and after it ends. Starting the level sets it
         // to 1.
-        levelController.OnStartLevel += () => { _rb2D.gravityScale = 1; };
+        levelController.OnStartLevel += GravityOn;
 
-        levelController.OnFinishLevel += () => { gameStarted = false; }; // Evita el movimiento
-        levelController.OnFinishLevel += () => { _rb2D.gravityScale = 0; };
+        levelController.OnFinishLevel += LevelFinished; // Evita el movimiento
+        levelController.OnFinishLevel += GravityOff;
     }
 
     void OnDisable()
@@ -44,12 +44,17 @@ public class PlatformerThrowable : MonoBehaviour
             return;
         }
         
-        levelController.OnStartLevel -= () => { gameStarted = true; }; // Permite el movimiento
-        levelController.OnStartLevel -= () => { _rb2D.gravityScale = 1; };
+        levelController.OnStartLevel -= LevelStarted; // Permite el movimiento
+        levelController.OnStartLevel -= GravityOn;
         
-        levelController.OnFinishLevel -= () => { gameStarted = false; }; // Evita el movimiento
-        levelController.OnFinishLevel -= () => { _rb2D.gravityScale = 0; };
+        levelController.OnFinishLevel -= LevelFinished; // Evita el movimiento
+        levelController.OnFinishLevel -= GravityOff;
     }
+
+    void LevelStarted() => gameStarted = true;
+    void LevelFinished() => gameStarted = false;
+    void GravityOn() => _rb2D.gravityScale = 1;
+    void GravityOff() => _rb2D.gravityScale = 0;
     
     private void Awake()
     {
@@ -62,7 +67,7 @@ public class PlatformerThrowable : MonoBehaviour
         // The object hangs in place until the level starts or it is thrown.
         _rb2D.gravityScale = 0; // Al inicio no tiene gravedad
         _lr.startColor = Color.red; // Le puedo un color a la flecha inicialmente rojo
-        _lr.startColor = Color.blue; // Color azul
+        _lr.endColor = Color.blue; // Color azul
     }
 
     private void OnMouseDown()

@@ -26,8 +26,8 @@ public class PressFastController : MonoBehaviour
             levelController = FindAnyObjectByType<LevelController>();
         }
 
-        levelController.OnStartLevel += () => { gameStarted = true; };
-        levelController.OnFinishLevel += () => { gameStarted = false; };
+        levelController.OnStartLevel += LevelStarted;
+        levelController.OnFinishLevel += LevelFinished;
     }
 
     void OnDisable()
@@ -37,9 +37,12 @@ public class PressFastController : MonoBehaviour
             return;
         }
 
-        levelController.OnStartLevel -= () => { gameStarted = true; };
-        levelController.OnFinishLevel -= () => { gameStarted = false; };
+        levelController.OnStartLevel -= LevelStarted;
+        levelController.OnFinishLevel -= LevelFinished;
     }
+
+    void LevelStarted() => gameStarted = true;
+    void LevelFinished() => gameStarted = false;
 
     void Update()
     {
@@ -48,11 +51,11 @@ public class PressFastController : MonoBehaviour
             return;
         }
 
-        // GetButtonDown is true only on the frame of the press. At 60 fps with moveSpeed 1, a
-        // press adds about 0.016, while every other frame takes away decaySpeed times deltaTime.
+        // GetButtonDown is true only on the frame of the press. Each press adds moveSpeed, while
+        // every other frame takes away decaySpeed times deltaTime.
         if (Input.GetButtonDown(keyToPress))
         {
-            currentPosition += moveSpeed * Time.deltaTime;
+            currentPosition += moveSpeed;
         }
         else
         {

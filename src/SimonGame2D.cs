@@ -31,10 +31,10 @@ public class SimonGame2D : MonoBehaviour
             levelController = FindAnyObjectByType<LevelController>();
         }
 
-        levelController.OnStartLevel += () => { gameStarted = true; };
+        levelController.OnStartLevel += LevelStarted;
         levelController.OnStartLevel += StartGame;
 
-        levelController.OnFinishLevel += () => { gameStarted = false; };
+        levelController.OnFinishLevel += LevelFinished;
     }
 
     void OnDisable()
@@ -44,11 +44,14 @@ public class SimonGame2D : MonoBehaviour
             return;
         }
 
-        levelController.OnStartLevel -= () => { gameStarted = true; };
+        levelController.OnStartLevel -= LevelStarted;
         levelController.OnStartLevel -= StartGame;
 
-        levelController.OnFinishLevel -= () => { gameStarted = false; };
+        levelController.OnFinishLevel -= LevelFinished;
     }
+
+    void LevelStarted() => gameStarted = true;
+    void LevelFinished() => gameStarted = false;
 
     private void StartGame()
     {

@@ -20,8 +20,8 @@ public class ThrowBallController : MonoBehaviour
 
         // Throws are ignored until OnStartLevel sets this flag and again once OnFinishLevel clears
         // it.
-        levelController.OnStartLevel += () => gameStarted = true;
-        levelController.OnFinishLevel += () => gameStarted = false;
+        levelController.OnStartLevel += LevelStarted;
+        levelController.OnFinishLevel += LevelFinished;
     }
 
     private void OnDisable()
@@ -31,9 +31,12 @@ public class ThrowBallController : MonoBehaviour
             return;
         }
 
-        levelController.OnStartLevel -= () => gameStarted = true;
-        levelController.OnFinishLevel -= () => gameStarted = false;
+        levelController.OnStartLevel -= LevelStarted;
+        levelController.OnFinishLevel -= LevelFinished;
     }
+
+    private void LevelStarted() => gameStarted = true;
+    private void LevelFinished() => gameStarted = false;
 
     void Start()
     {

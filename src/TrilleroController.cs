@@ -38,9 +38,9 @@ public class TrilleroController : MonoBehaviour
             levelController = FindAnyObjectByType<LevelController>();
         }
 
-        levelController.OnStartLevel += () => gameStarted = true;
+        levelController.OnStartLevel += LevelStarted;
         levelController.OnStartLevel += StartGame;
-        levelController.OnFinishLevel += () => gameStarted = false;
+        levelController.OnFinishLevel += LevelFinished;
     }
 
     private void OnDisable()
@@ -50,10 +50,13 @@ public class TrilleroController : MonoBehaviour
             return;
         }
 
-        levelController.OnStartLevel -= () => gameStarted = true;
+        levelController.OnStartLevel -= LevelStarted;
         levelController.OnStartLevel -= StartGame;
-        levelController.OnFinishLevel -= () => gameStarted = false;
+        levelController.OnFinishLevel -= LevelFinished;
     }
+
+    private void LevelStarted() => gameStarted = true;
+    private void LevelFinished() => gameStarted = false;
 
     void Start()
     {

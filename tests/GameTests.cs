@@ -205,9 +205,11 @@ public class GameTests
         var runner = Find("Runner").transform;
         Frames(50);
         Assert.Equal(0, runner.position.x);
+        // Five presses a second, as a person presses.
+        int frame = 0;
         Until(() =>
         {
-            Input.PressButton("Jump");
+            if (frame++ % 10 == 0) Input.PressButton("Jump");
             return Scene != "PressFast";
         });
         Assert.Equal(Find("FinishLine").transform.position.x, runner.position.x);

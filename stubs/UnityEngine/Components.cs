@@ -60,6 +60,7 @@ namespace UnityEngine
         Vector3[] positions = new Vector3[0];
         public bool enabled = true;
         public Color startColor;
+        public Color endColor;
 
         public int positionCount
         {
