@@ -18,7 +18,7 @@ public class Mole : MonoBehaviour
     [SerializeField] float showDuration = .5f;
     [SerializeField] float duration = 1f;
 
-    bool hitTable = true;
+    bool hittable = true;
 
     [Header("References")] MoleController moleController;
     SpriteRenderer spriteRenderer;
@@ -173,7 +173,7 @@ public class Mole : MonoBehaviour
         }
         // Re-armed on every spawn; a hit clears it, so repeated clicks while the mole hides count
         // only once.
-        hitTable = true;
+        hittable = true;
     }
 
     void OnMouseDown()
@@ -184,7 +184,7 @@ public class Mole : MonoBehaviour
             return;
         }
 
-        if (hitTable)
+        if (hittable)
         {
             // Handles each type of mole (enemy and ally)
             animator.Play("die");
@@ -197,7 +197,7 @@ public class Mole : MonoBehaviour
                     StopAllCoroutines();
                     SettingsController.instance.PlayBubblePop();
                     StartCoroutine(HandleHit());
-                    hitTable = false;
+                    hittable = false;
                     moleController.molesDestroyed++;
                     break;
 
@@ -206,7 +206,7 @@ public class Mole : MonoBehaviour
                     spriteRenderer.sprite = allySpriteExplode;
                     StopAllCoroutines();
                     StartCoroutine(HandleHit());
-                    hitTable = false;
+                    hittable = false;
                     PlayerManager.instance.SubtractLifes();
                     break;
             }
