@@ -133,7 +133,7 @@ public class TrilleroController : MonoBehaviour
 
             // The second cup is redrawn until it differs from the first. With fewer than two cups
             // this never ends.
-            for (; _selectedCup2 == _selectedCup;)
+            while (_selectedCup2 == _selectedCup)
             {
                 _selectedCup2 = cups[Random.Range(0, cups.Length)];
             }
